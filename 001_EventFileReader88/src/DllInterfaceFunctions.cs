@@ -238,7 +238,7 @@ namespace Event_File_Reader_8_8
 
             // Setup errors return before any events are read.
             errorStatus.ErrorStatus = (ErrorStatus)fileCollection.SetUpFileCollection(fileNames, ProgramRunType.Dll);
-            if (errorStatus.ErrorStatus != ErrorStatus.OK)
+            if (errorStatus.ErrorStatus != ErrorStatus.Ok)
             {
                 return (int)errorStatus.ErrorStatus;
             }
@@ -249,7 +249,7 @@ namespace Event_File_Reader_8_8
             {
                 eventRecordSet.ExtractEvents(((OldFileCollection)fileCollection).EventLogFiles.ToList(), ProgramRunType.Dll, errorStatus, token: Token);
             }
-            if (errorStatus.ErrorStatus != ErrorStatus.OK)
+            if (errorStatus.ErrorStatus != ErrorStatus.Ok)
             {
                 return (int)errorStatus.ErrorStatus;
             }

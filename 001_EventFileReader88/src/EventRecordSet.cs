@@ -4,6 +4,7 @@ using System.Linq;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
+using NeuralFileExplorerv2_5;
 
 
 
@@ -68,7 +69,7 @@ namespace Event_File_Reader_8_8
             
         }
 
-        internal ErrorCodeClass ExtractEvents(List<string> fileList, ProgramRunType programRunType, ErrorCodeClass errorCodeClass, CancellationToken token = default(CancellationToken), IProgress<int> progress = null, ProgressForm progressForm = null)
+        internal ErrorCodeClass ExtractEvents(List<string> fileList, ProgramRunType programRunType, ErrorCodeClass errorCodeClass, CancellationToken token = default(CancellationToken), IProgress<int> progress = null, ProgressBarForm progressForm = null)
         {
             if (fileList == null || fileList.Count == 0) return errorCodeClass;
 
@@ -485,7 +486,7 @@ namespace Event_File_Reader_8_8
             }
         }
 
-        private ErrorCodeClass ParseNewFileFormat(List<string> fileList, ErrorCodeClass errorCodeClass, CancellationToken token, IProgress<int> progress = null, ProgressForm progressForm = null)
+        private ErrorCodeClass ParseNewFileFormat(List<string> fileList, ErrorCodeClass errorCodeClass, CancellationToken token, IProgress<int> progress = null, ProgressBarForm progressForm = null)
         {
             List<EventRecord> eventRecordsTemp = new List<EventRecord>(100000);
 
@@ -853,7 +854,7 @@ namespace Event_File_Reader_8_8
           
         }
 
-        internal void UpdateProgressForm(DateTime startTime, int fileIndex, List<string> fileList, ProgressForm progressForm)
+        internal void UpdateProgressForm(DateTime startTime, int fileIndex, List<string> fileList, ProgressBarForm progressForm)
         {
             /*
              *  Implementation of progress form, which informs the user of:
@@ -874,16 +875,16 @@ namespace Event_File_Reader_8_8
                 int minutesRemaining = secondsRemaining / 60;
                 int secRem = secondsRemaining % 60;
 
-                progressForm?.lbl_fileStatus.Invoke(new Action(() =>
+                progressForm?.lbl_filesCompleted.Invoke(new Action(() =>
                 {
-                    progressForm.lbl_fileStatus.Text = $"Processing file {numberOfProcessedFiles}/{fileList.Count}";
-                    progressForm.lbl_fileStatus.Refresh();
+                    progressForm.lbl_filesCompleted.Text = $"Processing file {numberOfProcessedFiles}/{fileList.Count}";
+                    progressForm.lbl_filesCompleted.Refresh();
                 }));
 
-                progressForm?.lbl_TimeEstimate.Invoke(new Action(() =>
+                progressForm?.lbl_estimatedTimeRemaining.Invoke(new Action(() =>
                 {
-                    progressForm.lbl_TimeEstimate.Text = $"Estimated time remaining: {minutesRemaining}m {secRem}s";
-                    progressForm.lbl_TimeEstimate.Refresh();
+                    progressForm.lbl_estimatedTimeRemaining.Text = $"Estimated time remaining: {minutesRemaining}m {secRem}s";
+                    progressForm.lbl_estimatedTimeRemaining.Refresh();
                 }));
 
                 progressForm?.progressBar1.Invoke(new Action(() =>

@@ -36,6 +36,18 @@ namespace Event_File_Reader_8_8
         public double EndRecordingTimestamp { get; private set; }
     }
 
+    public struct FileStart
+    {
+        public FileStart(int fileIndex, double fileStartTime)
+        {
+            FileIndex = fileIndex;
+            FileStartTime = fileStartTime;
+        }
+
+        public int FileIndex { get; private set; }
+        public double FileStartTime { get; private set; }
+    }
+
     public struct EndRecording
     {
         public int EventIndex { get; private set; }

@@ -534,7 +534,7 @@ namespace Event_File_Reader_8_8
                                 }
 
                                 returnEventRecord.TimeMsFromMidnight = RealRecordTime;
-                                returnEventRecord.TimeStamp = DateTimeConversion.ConvertTime(RealRecordTime, timesIs1_16: true);
+                                returnEventRecord.TimeStamp = DateTimeConversion.ConvertTime(RealRecordTime, includeMs: true);
                             }
                             else
                             {
@@ -588,7 +588,7 @@ namespace Event_File_Reader_8_8
                         while (RealRecordTime >= 0x5265C000)//1/16 ms in a day
                             RealRecordTime -= 0x5265C000;
 
-                        returnEventRecord.TimeStamp = DateTimeConversion.ConvertTime(RealRecordTime, timesIs1_16: true);
+                        returnEventRecord.TimeStamp = DateTimeConversion.ConvertTime(RealRecordTime, includeMs: true);
                         // Integer division turns 1/16 ms into whole ms, so 33 ticks gives 2 ms and
                         // the remainder is dropped.
                         returnEventRecord.TimeMsFromMidnight = RealRecordTime / 16;

@@ -7,9 +7,19 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using NeuralFileExplorerv2_5;
 
 namespace Event_File_Reader_8_8
 {
+    static class Program
+    {
+        [STAThread]
+        static void Main()
+        {
+            Application.Run(new EventsCompressor());
+        }
+    }
+
     public partial class EventsCompressor : Form
     {
         const int NamePrefixLength = 4;
@@ -249,8 +259,8 @@ namespace Event_File_Reader_8_8
             token = source.Token;
 
             //Start the progress form
-            ProgressForm progressForm = new ProgressForm(filesToProcess.Length);
-            progressForm.OnCancel += ProgressForm_OnCancel;
+            ProgressBarForm progressForm = new ProgressBarForm(filesToProcess.Length, "Combining files");
+            progressForm.OnCancelProcess += ProgressForm_OnCancel;
             progressForm.Show();
 
             //Prepare progress callback function
@@ -279,12 +289,12 @@ namespace Event_File_Reader_8_8
                     int minRemaining = estimatedRemainingTimeSec / 60;
                     int secRemaining = estimatedRemainingTimeSec % 60;
 
-                    progressForm.lbl_fileStatus.Text = String.Format("Processing file {0}/{1}", fileIdx + 1, filesToProcess.Length);
-                    progressForm.lbl_fileStatus.Refresh();
-                    progressForm.lbl_TimeEstimate.Text = String.Format("Estimated time remaining: {0}m {1}s", minRemaining, secRemaining);
-                    progressForm.lbl_TimeEstimate.Refresh();
+                    progressForm.lbl_filesCompleted.Text = String.Format("Processing file {0}/{1}", fileIdx + 1, filesToProcess.Length);
+                    progressForm.lbl_filesCompleted.Refresh();
+                    progressForm.lbl_estimatedTimeRemaining.Text = String.Format("Estimated time remaining: {0}m {1}s", minRemaining, secRemaining);
+                    progressForm.lbl_estimatedTimeRemaining.Refresh();
                     // fileIdx + 1 must not exceed the bar maximum, which is taken to be the file
-                    // count passed to ProgressForm.
+                    // count passed to ProgressBarForm.
                     progressForm.progressBar1.Value = fileIdx + 1;
                 }
 

@@ -87,9 +87,9 @@ namespace NeuralFileExplorerv2_5
 
         #endregion
 
-        private System.Windows.Forms.ProgressBar progressBar1;
-        private System.Windows.Forms.Label lbl_filesCompleted;
-        private System.Windows.Forms.Label lbl_estimatedTimeRemaining;
+        internal System.Windows.Forms.ProgressBar progressBar1;
+        internal System.Windows.Forms.Label lbl_filesCompleted;
+        internal System.Windows.Forms.Label lbl_estimatedTimeRemaining;
         private System.Windows.Forms.Button btn_Cancel;
     }
 }

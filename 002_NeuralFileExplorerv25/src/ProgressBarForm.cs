@@ -16,6 +16,7 @@ namespace NeuralFileExplorerv2_5
             this.InitializeComponent();
             this.totalNumFiles = totalNumFiles;
             this.Text = taskName;
+            progressBar1.Maximum = totalNumFiles;
             lbl_filesCompleted.Text = ProgressBarForm.filesCompletedPrefix + string.Format("0/{0}", totalNumFiles);
             allOkFlag = true;
         }
