@@ -307,6 +307,7 @@ namespace Event_File_Reader_8_8
         private static void EventRecordSet_FileLoaded(object sender, FileLoadedEventArgs e)
         {
             WriteFileIndex(sender, e);
+            WriteFileLoaded?.Invoke(sender, e);
         }
 
         /// <summary>
@@ -480,8 +481,8 @@ namespace Event_File_Reader_8_8
                 foreach (string val in valsSplitted)
                 {
                     string valit = val;
-                    // A trailing ';' produces an empty entry, which is skipped here.
-                    if(valit.Length >= 1)
+                    // A trailing "; " produces a blank entry, which is skipped here.
+                    if(valit.Trim().Length >= 1)
                     {
                         valit = valit.Trim();
 

@@ -395,7 +395,7 @@ namespace Event_File_Reader_8_8
                 foreach (string oneHeaderInfoLine in eachHeaderInfoLine)
                 {
                     var adjustedEventString = oneHeaderInfoLine;
-                    if (adjustedEventString.Length >= 1)
+                    if (adjustedEventString.Trim().Length >= 1)
                     {
                         if(adjustedEventString[0].Equals(' '))
                         {

@@ -448,6 +448,9 @@ namespace Event_File_Reader_8_8
            
                     
                 SetFileIndices(EventRecords);
+                FileLoaded?.Invoke(this, new FileLoadedEventArgs(1));
+                // Old-format events are not sorted, so the load is finished here.
+                isFinishedProcessing = true;
 
                 return;
 
@@ -654,6 +657,7 @@ namespace Event_File_Reader_8_8
                 }
 
                 progress?.Report(i);
+                FileLoaded?.Invoke(this, new FileLoadedEventArgs(i + 1));
 
                 if (progressForm != null)
                     UpdateProgressForm(startTime, i, fileList, progressForm);
@@ -684,7 +688,7 @@ namespace Event_File_Reader_8_8
 
             EventRecords = DeepCopyEventRecords.CopyEventRecords(eventRecordsTemp);
 
-            instance.isFinishedProcessing = true;
+            // isFinishedProcessing is set by SortEventsByTime, which both hosts run next.
             return errorCodeClass;
         }
 
@@ -696,6 +700,8 @@ namespace Event_File_Reader_8_8
         {
             FileStart[] fileStartTimes = GetFileStartTimes(eventRecords);
             RecordingSet[] recordings = GetRecordings(eventRecords);
+            // A log in which no file was started has no file index to give.
+            if (fileStartTimes.Length == 0) return;
 
             int outsideFileIndex = 99999;
 

@@ -486,11 +486,8 @@ namespace Event_File_Reader_8_8
                 case ParamZones.Altimeter:
                     switch (index)
                     {
-                        // This shows the whole "Altimeter frequency = <value>" text as the value.
-                        // GetParamName also ends that name with " = ", so the displayed line
-                        // repeats the prefix.
                         case NextDataSetType.Freq:
-                            readableValue = "Altimeter frequency = " + value;
+                            readableValue = Convert.ToString(value);
                             break;
                         case NextDataSetType.Logging:
                             readableValue = value == 1 ? "Enabled" : "Disabled";
@@ -1181,7 +1178,7 @@ namespace Event_File_Reader_8_8
                     switch (index)
                     {
                         case NextDataSetType.Freq:
-                            name = "Altimeter frequency = ";
+                            name = "Altimeter frequency";
                             break;
                         case NextDataSetType.Logging:
                             name = "Altimeter Logging";

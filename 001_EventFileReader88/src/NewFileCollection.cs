@@ -137,9 +137,8 @@ namespace Event_File_Reader_8_8
             }
 
             programError = CheckFilesPrefix();
-            // This result replaces the prefix check result, so a prefix mismatch alone is not
-            // reported.
-            programError = CheckFileNumbering();
+            // The numbering is checked only when the prefixes match, so the first failure is kept.
+            if (programError == ErrorStatus.Ok) programError = CheckFileNumbering();
 
             FilesToRead.Sort();
             // After sorting, the event logs are put back at the front, so the reading order is

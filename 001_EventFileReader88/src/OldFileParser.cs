@@ -173,9 +173,8 @@ namespace Event_File_Reader_8_8
 
                 case LogRecordFormats.StimulusRecord:                       // STIMULUS_RECORD
                     Electrode1 = (uint)(parameters & 15);
-                    // Masking with 240 keeps the high nibble unshifted, so electrode 3 in that
-                    // nibble shows as 48.
-                    Electrode2 = (uint)(parameters & 240);
+                    // Electrode 2 is the high nibble of the low byte.
+                    Electrode2 = (uint)((parameters & 240) >> 4);
 
                     // StimPeriod and DacResolution come from the file header. If the header lacks
                     // them, these values are zero.
@@ -263,7 +262,7 @@ namespace Event_File_Reader_8_8
                     string Mode = "";
                     if (PreMode != NewMode)
                     {
-                        switch (PreMode)
+                        switch (NewMode)
                         {
                             case (char)Modes.FlightMode:
                                 Mode = "baseline";
@@ -288,8 +287,8 @@ namespace Event_File_Reader_8_8
                     }
                     else if (PreRecordingState != NewRecordingState)
                     {
-                        // Bit 1 of the previous recording state decides the message.
-                        if (((PreRecordingState & 0x02) >> 1) != 0)
+                        // Bit 1 of the new recording state decides the message.
+                        if (((NewRecordingState & 0x02) >> 1) != 0)
                         {
                             return "Started recording";
                         }
