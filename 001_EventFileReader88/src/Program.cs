@@ -296,12 +296,10 @@ namespace Event_File_Reader_8_8
                     // fileIdx + 1 must not exceed the bar maximum, which is taken to be the file
                     // count passed to ProgressBarForm.
                     progressForm.progressBar1.Value = fileIdx + 1;
+
+                    // Only a shown update restarts the 200 ms gap.
+                    lastReportedElapsedTime = elapsedTime;
                 }
-
-                // This runs on every report, not only after a shown update, so the 200 ms gap is
-                // measured from the latest report.
-                lastReportedElapsedTime = elapsedTime;
-
             });
 
             //Kickoff task
@@ -348,13 +346,11 @@ namespace Event_File_Reader_8_8
         {
             using (FolderBrowserDialog folderDialog = new FolderBrowserDialog())
             {
+                // A cancelled dialog keeps the folder already chosen.
                 if (folderDialog.ShowDialog() == DialogResult.OK && !string.IsNullOrWhiteSpace(folderDialog.SelectedPath))
                 {
-                    WriteFolderName = folderDialog.SelectedPath;
+                    txt_SaveToFolder.Text = WriteFolderName = folderDialog.SelectedPath;
                 }
-                // This assigns the selected path even when the dialog is cancelled, which
-                // overwrites the value set above.
-                txt_SaveToFolder.Text = WriteFolderName = folderDialog.SelectedPath;
             }
         }
 
