@@ -699,9 +699,9 @@ namespace Event_File_Reader_8_8
         private void SetFileIndices(List<EventRecord> eventRecords)
         {
             FileStart[] fileStartTimes = GetFileStartTimes(eventRecords);
-            RecordingSet[] recordings = GetRecordings(eventRecords);
             // A log in which no file was started has no file index to give.
             if (fileStartTimes.Length == 0) return;
+            RecordingSet[] recordings = GetRecordings(eventRecords);
 
             int outsideFileIndex = 99999;
 
