@@ -25,12 +25,6 @@ public class CompressingTests
         return new[] { f1, f2 };
     }
 
-    static void WaitUntil(Func<bool> done)
-    {
-        for (int i = 0; i < 1000 && !done(); i++) { Application.DoEvents(); Thread.Sleep(20); }
-        Assert.True(done());
-    }
-
     /// <summary>
     /// Checks the output's rebuilt header and loads it back; returns the details of its events.
     /// </summary>
@@ -45,9 +39,7 @@ public class CompressingTests
 
         Assert.Equal(0, DllInterfaceFunctions.LoadFiles(new[] { output }));
         File.Delete(output);
-        int n = 0;
-        DllInterfaceFunctions.GetNumberOfRecords(ref n);
-        return Enumerable.Range(0, n).Select(i => { var r = new string[6]; DllInterfaceFunctions.GetIndexedRecord(i, r); return r[5]; }).ToList();
+        return AllRecords().Select(r => r[5]).ToList();
     }
 
     [Fact]
@@ -56,7 +48,7 @@ public class CompressingTests
         string dir = TempDir();
         string output = Path.Combine(dir, "EVNT000.DF1");
         Assert.Equal(0, DllInterfaceFunctions.CompressFiles(WriteInputs(dir), output));
-        WaitUntil(() => DllInterfaceFunctions.IsCompleted);
+        WaitUntil(() => DllInterfaceFunctions.IsCompleted, 1000);
         var details = CheckOutputAndLoad(output);
         Assert.Equal(new[] { "first", "first, second block", "second" }, details.Where(d => !d.StartsWith("Date")));
         Assert.Equal(2, details.Count(d => d.StartsWith("Date")));
@@ -72,7 +64,7 @@ public class CompressingTests
             var loaded = new List<int>();
             matlab.WriteFileLoaded += (s, e) => loaded.Add(e.number);
             Assert.Equal(0, matlab.CompressFiles(WriteInputs(dir), output));
-            WaitUntil(() => !matlab.isTaskRunning && loaded.Count == 2);
+            WaitUntil(() => !matlab.isTaskRunning && loaded.Count == 2, 1000);
             Assert.Equal(new[] { 1, 2 }, loaded);
             Assert.Equal(3, matlab.CompressFiles(new[] { Path.Combine(dir, "LOG.NLE") }, output));
         }

@@ -3,13 +3,40 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
+using System.Windows.Forms;
 using Event_File_Reader_8_8;
+using Xunit;
 
 /// <summary>
-/// Writes small event files in the layouts NewFileParser, OldFileParser and FileCompressor read.
+/// Writes small event files in the layouts NewFileParser, OldFileParser and FileCompressor read,
+/// and waits for and reads back what the hosts load.
 /// </summary>
 static class EventFileWriter
 {
+    /// <summary>
+    /// Pumps window events (background hosts report through them) until done, 20 ms a try.
+    /// </summary>
+    public static void WaitUntil(Func<bool> done, int tries)
+    {
+        for (int i = 0; i < tries && !done(); i++) { Application.DoEvents(); Thread.Sleep(20); }
+        Assert.True(done());
+    }
+
+    public static string[] Record(int index)
+    {
+        var record = new string[6];
+        Assert.Equal(0, DllInterfaceFunctions.GetIndexedRecord(index, record));
+        return record;
+    }
+
+    public static List<string[]> AllRecords()
+    {
+        int n = 0;
+        Assert.Equal(0, DllInterfaceFunctions.GetNumberOfRecords(ref n));
+        return Enumerable.Range(0, n).Select(Record).ToList();
+    }
+
     public const int HeaderSize = 108;
 
     public static string TempDir()

@@ -38,20 +38,6 @@ public class LoadingTests
         return nle;
     }
 
-    static string[] Record(int index)
-    {
-        var record = new string[6];
-        Assert.Equal(0, DllInterfaceFunctions.GetIndexedRecord(index, record));
-        return record;
-    }
-
-    static List<string[]> AllRecords()
-    {
-        int n = 0;
-        Assert.Equal(0, DllInterfaceFunctions.GetNumberOfRecords(ref n));
-        return Enumerable.Range(0, n).Select(Record).ToList();
-    }
-
     [Fact]
     public void SingleNewFormatFileLoadsThroughTheDllInterface()
     {
@@ -170,12 +156,6 @@ public class LoadingTests
         Assert.All(records.Skip(1), r => Assert.True(r[5].Length <= 101));
     }
 
-    static void WaitUntil(Func<bool> done)
-    {
-        for (int i = 0; i < 500 && !done(); i++) { Application.DoEvents(); Thread.Sleep(20); }
-        Assert.True(done());
-    }
-
     [Fact]
     public void MatlabInterfaceLoadsASetInTheBackgroundAndAnOldLog()
     {
@@ -185,7 +165,7 @@ public class LoadingTests
             matlab.WriteFileLoaded += (s, e) => loaded.Add(e.number);
             matlab.Initialize();
             Assert.Equal(0, matlab.LoadFiles(WriteNewSet(TempDir())));
-            WaitUntil(() => matlab.IsTaskFinished() == 1 && loaded.Count == 3);
+            WaitUntil(() => matlab.IsTaskFinished() == 1 && loaded.Count == 3, 500);
             Assert.Equal(new[] { 1, 2, 3 }, loaded);
             Assert.Equal(8, matlab.GetNumberOfRecords());
             Assert.Equal(new[] { "3", "Free text", "00:00:01:500", "1500", "Logger", "in file one" }, matlab.GetIndexedRecord(4));
