@@ -146,7 +146,7 @@ public class LoadingTests
     public void LongRecordIsSplitIntoNumberedContinuations()
     {
         string f = Path.Combine(TempDir(), "REC_0001.DF1");
-        string text = string.Concat(Enumerable.Range(1, 9).Select(i => $"comment part number {i};"));
+        string text = string.Concat(Enumerable.Range(1, 9).Select(i => $"comment part number {i};")) + " Pulse Count = 5}";
         WriteNewFormat(f, 4096, Concat(NewRecord(LogRecordFormats.AliveRecord, 900, new byte[0]), NewRecord(LogRecordFormats.TextRecord, 1000, Text(text))));
         DllInterfaceFunctions.LoadFiles(new[] { f });
         var records = AllRecords();

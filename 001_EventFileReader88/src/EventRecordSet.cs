@@ -915,6 +915,7 @@ namespace Event_File_Reader_8_8
                 return eventRecordsTemp;
             }
             semicolonIndexes.Insert(0, 0);
+            if (!v.EndsWith(splitOn)) semicolonIndexes.Add(v.Length - 1); // The text after the last semicolon ends the last piece
 
 
             // Finds first split
