@@ -48,6 +48,14 @@ static class HostExample
             Console.WriteLine($"Value {pair.code}: {pair.value}");
     }
 
+    static IEnumerable<(int code, float value)> PackedPairs(float[] values) =>
+        Enumerable.Range(0, values.Length / 2).Select(i => ((int)values[2 * i], values[2 * i + 1]));
+
+    static void ReportOutput(string output)
+    {
+        Console.WriteLine(File.Exists(output) ? $"Output file {output}: {new FileInfo(output).Length} bytes" : "Nothing written");
+    }
+
     static int Load(string[] files)
     {
         int error = DllInterfaceFunctions.LoadFiles(files);
@@ -72,9 +80,7 @@ static class HostExample
         DllInterfaceFunctions.GetFileEventValues(ref values);
         // The old format packs (code, value) pairs; the new format puts each value at its code.
         bool oldFormat = Path.GetExtension(files[0]).Equals(".NLE", StringComparison.OrdinalIgnoreCase);
-        PrintPairs(oldFormat
-            ? Enumerable.Range(0, values.Length / 2).Select(i => ((int)values[2 * i], values[2 * i + 1]))
-            : values.Select((value, code) => (code, value)));
+        PrintPairs(oldFormat ? PackedPairs(values) : values.Select((value, code) => (code, value)));
         return 0;
     }
 
@@ -82,7 +88,7 @@ static class HostExample
     {
         DllInterfaceFunctions.CompressFiles(files, output, null, showUI);
         WaitUntil(() => DllInterfaceFunctions.IsCompleted, showUI);
-        Console.WriteLine(File.Exists(output) ? $"Output file {output}: {new FileInfo(output).Length} bytes" : "Nothing written");
+        ReportOutput(output);
         return 0;
     }
 
@@ -105,7 +111,7 @@ static class HostExample
             for (int i = 0; i < count; i++)
                 Console.WriteLine(string.Join(" | ", matlab.GetIndexedRecord(i)));
             float[] values = matlab.GetFileEventValues();
-            PrintPairs(Enumerable.Range(0, values.Length / 2).Select(i => ((int)values[2 * i], values[2 * i + 1])));
+            PrintPairs(PackedPairs(values));
         }
         return 0;
     }
@@ -123,7 +129,7 @@ static class HostExample
             }
             WaitUntil(() => !matlab.isTaskRunning);
         }
-        Console.WriteLine(File.Exists(output) ? $"Output file {output}: {new FileInfo(output).Length} bytes" : "Nothing written");
+        ReportOutput(output);
         return 0;
     }
 
