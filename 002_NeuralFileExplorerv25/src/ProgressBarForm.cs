@@ -55,8 +55,9 @@ namespace NeuralFileExplorerv2_5
             {
                 this.Close();
                 this.Dispose();
-                // The success message depends on the task name matching this text exactly.
-                if (this.Text.Equals("Checking checksums"))
+                // The success message depends on the task name matching this text exactly, and on
+                // no file having failed its checksum.
+                if (this.Text.Equals("Checking checksums") && allOkFlag)
                 {
                     MessageBox.Show("All checksums are good", "Done checksum", MessageBoxButtons.OK);
                 }
