@@ -86,7 +86,12 @@ static class HostExample
 
     static int Compress(string output, string[] files, bool showUI)
     {
-        DllInterfaceFunctions.CompressFiles(files, output, null, showUI);
+        int error = DllInterfaceFunctions.CompressFiles(files, output, null, showUI);
+        if (error != 0)
+        {
+            Console.WriteLine(DllInterfaceFunctions.GetErrorAsString(error));
+            return error;
+        }
         WaitUntil(() => DllInterfaceFunctions.IsCompleted, showUI);
         ReportOutput(output);
         return 0;
@@ -104,7 +109,13 @@ static class HostExample
                 Console.WriteLine(matlab.GetErrorAsString(error));
                 return error;
             }
-            WaitUntil(() => matlab.IsTaskFinished() == 1);
+            // A background load ends with isTaskRunning false; it failed if it did not finish.
+            WaitUntil(() => !matlab.isTaskRunning);
+            if (matlab.IsTaskFinished() != 1)
+            {
+                Console.WriteLine("The load did not finish.");
+                return 1;
+            }
             Console.WriteLine("Header: " + matlab.GetHeader());
             int count = matlab.GetNumberOfRecords();
             Console.WriteLine("Records: " + count);

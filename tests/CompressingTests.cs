@@ -52,6 +52,10 @@ public class CompressingTests
         var details = CheckOutputAndLoad(output);
         Assert.Equal(new[] { "first", "first, second block", "second" }, details.Where(d => !d.StartsWith("Date")));
         Assert.Equal(2, details.Count(d => d.StartsWith("Date")));
+
+        // What fails before the work starts is returned at once.
+        Assert.Equal(3, DllInterfaceFunctions.CompressFiles(new[] { Path.Combine(dir, "LOG.NLE") }, output));
+        Assert.Equal(-1, DllInterfaceFunctions.CompressFiles(WriteInputs(dir), Path.Combine(dir, "EVT")));
     }
 
     [Fact]
@@ -67,8 +71,12 @@ public class CompressingTests
             WaitUntil(() => !matlab.isTaskRunning && loaded.Count == 2, 1000);
             Assert.Equal(new[] { 1, 2 }, loaded);
             Assert.Equal(3, matlab.CompressFiles(new[] { Path.Combine(dir, "LOG.NLE") }, output));
+            Assert.Contains("second", CheckOutputAndLoad(output));
+
+            // A compression that fails in the background still ends.
+            Assert.Equal(0, matlab.CompressFiles(new[] { Path.Combine(dir, "REC_0009.DF1") }, output));
+            WaitUntil(() => !matlab.isTaskRunning, 500);
         }
-        Assert.Contains("second", CheckOutputAndLoad(output));
     }
 
     [Fact]
@@ -88,6 +96,46 @@ public class CompressingTests
         Assert.Equal(0, new FileCompressor(new[] { inputs[0], noId, eventLog, sameAsData }, output).ProcessFiles(null, CancellationToken.None));
         var details = CheckOutputAndLoad(output);
         Assert.Equal(new[] { "first", "first, second block", "logged before", "logged before", "after the gap" }, details.Where(d => !d.StartsWith("Date")));
+    }
+
+    [Fact]
+    public void DataPastOneOutputFileGoesOnInTheNextFileBesideIt()
+    {
+        string dir = TempDir(), current = Directory.GetCurrentDirectory();
+        Directory.CreateDirectory(Path.Combine(dir, "out"));
+        // Each input holds one block of 9 MiB, so the second does not fit in the first output.
+        string f1 = Path.Combine(dir, "REC_0001.DF1"), f2 = Path.Combine(dir, "REC_0002.DF1");
+        WriteNewFormat(f1, 9 << 20, NewRecord(LogRecordFormats.TextRecord, 1000, Text("first")));
+        WriteNewFormat(f2, 9 << 20, NewRecord(LogRecordFormats.TextRecord, 2000, Text("second")));
+        Directory.SetCurrentDirectory(dir);
+        try { Assert.Equal(0, new FileCompressor(new[] { f1, f2 }, Path.Combine("out", "OUT_0000.DF1")).ProcessFiles(null, CancellationToken.None)); }
+        finally { Directory.SetCurrentDirectory(current); }
+        Assert.Equal(SixteenMiB, new FileInfo(Path.Combine(dir, "out", "OUT_0000.DF1")).Length);
+        Assert.Equal(SixteenMiB, new FileInfo(Path.Combine(dir, "out", "OUT_0001.DF1")).Length);
+    }
+
+    /// <summary>
+    /// Runs what a window's async handler posts back at once, keeping an exception it throws.
+    /// </summary>
+    class CatchingContext : SynchronizationContext
+    {
+        public Exception Caught;
+        public override void Post(SendOrPostCallback d, object state) { try { d(state); } catch (Exception e) { Caught = e; } }
+    }
+
+    [Fact]
+    public void CombineWithFilesButNoSaveFolderDoesNothing()
+    {
+        using (var compressor = new EventsCompressor())
+        {
+            typeof(EventsCompressor).GetProperty("FilesToProcess", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(compressor, WriteInputs(TempDir()).ToList());
+            var context = new CatchingContext();
+            SynchronizationContext previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(context);
+            try { typeof(EventsCompressor).GetMethod("btn_CombineFiles_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(compressor, new object[] { null, EventArgs.Empty }); }
+            finally { SynchronizationContext.SetSynchronizationContext(previous); }
+            Assert.Null(context.Caught);
+        }
     }
 
     [Fact]

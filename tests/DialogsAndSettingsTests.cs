@@ -97,9 +97,15 @@ public class DialogsAndSettingsTests
         var records = new List<EventRecord> { Warning(1000), Warning(1030), Warning(2000), Warning(86399990), Warning(20) };
         settings.SetWarningsInfo(records);
         Assert.Equal(new[] { "Warning", "Warning", "Information", "Warning", "Warning" }, records.Select(r => r.EventType));
+        // The warnings either side of midnight are compared across it, but keep their times.
+        Assert.Equal(20, records[4].TimeMsFromMidnight);
 
         var single = new List<EventRecord> { Warning(5000) };
         settings.SetWarningsInfo(single);
         Assert.Equal("Information", single[0].EventType);
+
+        var error = new List<EventRecord> { new EventRecord { EventTypeLogRecord = LogRecordFormats.ErrorRecord, EventType = "Error", Details = "Error type 1" } };
+        settings.SetWarningsInfo(error);
+        Assert.Equal("Error", error[0].EventType);
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Event_File_Reader_8_8;
 using Xunit;
 
@@ -46,6 +47,15 @@ public class SettingsAndHelpersTests
         Assert.Equal(original["a"], copy["a"]);
         copy["a"].Add(3);
         Assert.Equal(2, original["a"].Count);
+    }
+
+    [Fact]
+    public void FileIdIsFoundRightAfterAPartialMatchOfIt()
+    {
+        byte[] id = BitConverter.GetBytes(FileCompressor.ConstId);
+        // The id's first half, then the whole id, which starts inside what looked like a match.
+        byte[] bytes = id.Take(4).Concat(id).Concat(new byte[] { 0 }).ToArray();
+        Assert.Equal(new List<int> { 4 }, bytes.FindSubarray(id));
     }
 
     [Fact]

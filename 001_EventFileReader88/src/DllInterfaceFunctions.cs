@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -83,8 +84,10 @@ namespace Event_File_Reader_8_8
             IsCompleted = false;
             int result = 0;
             // The task is not awaited, so this method returns 0 while compression is still
-            // running. Callers watch IsCompleted to know when it has finished.
+            // running. Callers watch IsCompleted to know when it has finished. A failure found
+            // before the work starts comes back here: its code, or -1 for an exception.
             Task<int> compress = CompressFilesAsync(fileNames, writeToFile, cancelAfter, showUI);
+            if (compress.IsCompleted) result = compress.Status == TaskStatus.RanToCompletion ? compress.Result : -1;
 
             return result;
         }
@@ -98,8 +101,8 @@ namespace Event_File_Reader_8_8
         private static async Task<int> CompressFilesAsync(string[] fileNames, string writeToFile, int? cancelAfter, bool showUI = false)
         {
 
-            // The previous source is replaced here without being disposed, unlike in
-            // LoadFilesAsync.
+            // The previous source is disposed before it is replaced, as in LoadFilesAsync.
+            Source?.Dispose();
             Source = new CancellationTokenSource();
             Token = Source.Token;
 
@@ -380,13 +383,13 @@ namespace Event_File_Reader_8_8
         {
             int numRecords = 0;
             // The count leaves out header element 0, so the loops below scan elements 0 to Count -
-            // 2.
+            // 1.
             int errorStatusCode = GetNumberOfRecords(ref numRecords);
             EventRecordSet eventRecordSet = EventRecordSet.GetInstance;
             if (Equals(FileType.OldFileEventLogFile, eventRecordSet.FileFormat))
             {
                 int valuesIndex = 0;
-                for (int i = 0; i < numRecords; i++)
+                for (int i = 0; i <= numRecords; i++)
                 {
                     //If it's a log record, then log new file.
                     EventRecord tempRecord = eventRecordSet.EventRecords[i];
@@ -453,7 +456,7 @@ namespace Event_File_Reader_8_8
                 // must be long enough for the largest index.
                 EventRecord tempRecord = eventRecordSet.EventRecords[0];
                 int newFileIndex = 0;
-                for (int i = 0; i < numRecords; i++)
+                for (int i = 0; i <= numRecords; i++)
                 {
                     tempRecord = eventRecordSet.EventRecords[i];
                     //If it's a log record, then log new file.
@@ -578,9 +581,9 @@ namespace Event_File_Reader_8_8
             // gives 3.5.
             Match m = Regex.Match(val, @"\d+(\.\d+)?");
             float sub = 0;
-            if (float.TryParse(m.ToString(), out sub))
+            if (float.TryParse(m.ToString(), NumberStyles.Float, CultureInfo.InvariantCulture, out sub))
             {
-                values[index] = float.Parse(m.ToString());
+                values[index] = float.Parse(m.ToString(), CultureInfo.InvariantCulture);
             }
             else
             {
@@ -603,8 +606,8 @@ namespace Event_File_Reader_8_8
             Match match = Regex.Match(val, "([-+]?[0-9]*\\.?[0-9]+)");
             if (match.Success)
             {
-                // Convert.ToSingle parses with the current culture.
-                returnVal = Convert.ToSingle(match.Groups[1].Value);
+                // The match holds a dot, so it is parsed with the invariant culture.
+                returnVal = Convert.ToSingle(match.Groups[1].Value, CultureInfo.InvariantCulture);
             }
             return returnVal;
         }

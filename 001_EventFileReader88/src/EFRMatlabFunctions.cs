@@ -23,8 +23,9 @@ namespace Event_File_Reader_8_8
         private CancellationToken Token;
 
         /// <summary>
-        /// Public flags that callers poll. isTaskRunning is set on entry to a load or compress call
-        /// and cleared only when compression finishes.
+        /// Public flags that callers poll. isTaskRunning is set while a background compress or
+        /// load runs and cleared when it ends, also when it fails; a background load that failed
+        /// leaves IsTaskFinished at 0.
         /// </summary>
         public bool isTaskFinished;
         public bool isTaskRunning;
@@ -109,7 +110,6 @@ namespace Event_File_Reader_8_8
         /// </summary>
         public int CompressFiles(string[] fileNames, string writeToFile)
         {
-            isTaskRunning = true;
             Source = new CancellationTokenSource();
             Token = Source.Token;
             // error is created here but no later line of this method uses it.
@@ -120,6 +120,7 @@ namespace Event_File_Reader_8_8
             {
                 return 3;
             }
+            isTaskRunning = true;
 
             // Progress reports a zero-based file position; listeners receive it one-based.
             // Progress<T> posts to the context captured here, so on a UI thread handlers run on
@@ -137,26 +138,27 @@ namespace Event_File_Reader_8_8
         }
 
         /// <summary>
-        /// Runs ProcessFiles on the thread pool with the shared Token and clears isTaskRunning when
-        /// it completes.
+        /// Runs ProcessFiles on the thread pool with the Token of this call and clears
+        /// isTaskRunning when it ends, also when it fails.
         /// </summary>
         internal async Task<int> CompressFilesAsync(string[] fileNames, string writeToFile, Progress<int> progress)
         {
             FileCompressor fc = new FileCompressor(fileNames, writeToFile);
-            Task<int> result = Task.Run(() => fc.ProcessFiles(progress, Token));
-            await result;
-            isTaskRunning = false;
+            CancellationToken token = Token;
+            Task<int> result = Task.Run(() => fc.ProcessFiles(progress, token));
+            try { await result; }
+            finally { isTaskRunning = false; }
             return result.Result;
 
         }
 
         /// <summary>
         /// Picks the collection type from the first file's extension and returns 3 for an unknown
-        /// one. Other nonzero returns are ErrorStatus values from setting up the collection.
+        /// one. Other nonzero returns are ErrorStatus values from setting up the collection or,
+        /// for a load that does not run in the background, from extraction.
         /// </summary>
         public int LoadFiles(string[] fileNames)
         {
-            isTaskRunning = true;
             ErrorCodeClass error = new ErrorCodeClass();
             FileCollection fileCollection;
 
@@ -193,14 +195,15 @@ namespace Event_File_Reader_8_8
                 // records. A single file is extracted and sorted before returning.
                 if (fileNames.Length > 1)
                 {
+                    isTaskRunning = true;
                     Progress<int> progress = new Progress<int>(var =>
                     {
                         FileIndex = var + 1;
                         WriteFileLoaded?.Invoke(this, new FileLoadedEventArgs(FileIndex));
                     });
 
-                    // Not awaited. Extraction errors from this path only appear in the task's
-                    // result, which is not read here.
+                    // Not awaited. A failed extraction clears isTaskRunning and leaves
+                    // IsTaskFinished at 0.
                     ExtractEventsAsync(fileCollection, error, progress);
                 }
                 else
@@ -209,7 +212,7 @@ namespace Event_File_Reader_8_8
                     eventRecordSet.SortEventsByTime(fileCollection);
                 }
             }
-            return 0;
+            return (int) error.ErrorStatus;
         }
 
         internal async Task<int> ExtractEventsAsync(FileCollection fc, ErrorCodeClass error, Progress<int> progress)
@@ -217,19 +220,23 @@ namespace Event_File_Reader_8_8
             // A new token source replaces any earlier one, so Cancel affects only this latest run.
             Source = new CancellationTokenSource();
             Token = Source.Token;
-            ErrorCodeClass result = await Task.Run(() => DoBackgroundEventWork(Source, Token, error, fc, progress));
+            CancellationToken token = Token;
+            ErrorCodeClass result;
+            try { result = await Task.Run(() => DoBackgroundEventWork(Source, token, error, fc, progress)); }
+            finally { isTaskRunning = false; }
             return (int)result.ErrorStatus;
         }
 
         /// <summary>
         /// Extraction must finish before sorting, because SortEventsByTime orders the full merged
-        /// list. The Token field is passed to the extraction rather than the token parameter, and
-        /// for this caller both are the same.
+        /// list. The token parameter is passed to the extraction, so a later call that replaces the
+        /// Token field does not reach this run. Only a successful extraction is sorted, which sets
+        /// the finished flag.
         /// </summary>
         private ErrorCodeClass DoBackgroundEventWork(CancellationTokenSource source, CancellationToken token, ErrorCodeClass error, FileCollection fc, Progress<int> progress)
         {
-            ErrorCodeClass temp = eventRecordSet.ExtractEvents(((NewFileCollection)fc).FilesToRead, ProgramRunType.Dll, error, Token, progress);
-            eventRecordSet.SortEventsByTime(fc);
+            ErrorCodeClass temp = eventRecordSet.ExtractEvents(((NewFileCollection)fc).FilesToRead, ProgramRunType.Dll, error, token, progress);
+            if (temp.ErrorStatus == ErrorStatus.Ok) eventRecordSet.SortEventsByTime(fc);
             return temp;
         }
 
@@ -313,7 +320,7 @@ namespace Event_File_Reader_8_8
             // Period (3) and ADC Resolution (4) from the ';'-separated header of record 0.
             if (FileType.OldFileEventLogFile.Equals(eventRecordSet.FileFormat))
             {
-                for(int i = 0; i < numRecords; i++)
+                for(int i = 0; i <= numRecords; i++)
                 {
                     EventRecord oneRecord = eventRecordSet.EventRecords[i];
                     if(oneRecord.EventTypeLogRecord == LogRecordFormats.NewFileRecord)
@@ -371,7 +378,7 @@ namespace Event_File_Reader_8_8
                 // the first one. Their Details are joined before splitting on ';'.
                 EventRecord oneRecord = eventRecordSet.EventRecords[0];
                 int recordIndex = 0;
-                for (int i = 0; i < numRecords; i++)
+                for (int i = 0; i <= numRecords; i++)
                 {
                     oneRecord = eventRecordSet.EventRecords[i];
                     if (oneRecord.EventTypeLogRecord == LogRecordFormats.NewFileRecord)
@@ -479,6 +486,10 @@ namespace Event_File_Reader_8_8
                         else if (eventType.Equals("Gyroscope Range", StringComparison.InvariantCultureIgnoreCase))
                         {
                             fileValues[index] = 14;
+                        }
+                        else
+                        {
+                            continue;
                         }
 
                         float numericalValue = DllInterfaceFunctions.GetValueFromString(eventValue);

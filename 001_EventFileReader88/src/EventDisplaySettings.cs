@@ -384,11 +384,11 @@ namespace Event_File_Reader_8_8
                 }
             }
 
-            // A single warning has no neighbour and is always relabelled. An empty list changes
-            // nothing.
+            // A single warning has no neighbour and is always relabelled, unless it is an error
+            // record. An empty list changes nothing.
             if(warningRecords.Count == 1)
             {
-                warningRecords[0].EventType = InfoString;
+                if (warningRecords[0].EventTypeLogRecord != LogRecordFormats.ErrorRecord) warningRecords[0].EventType = InfoString;
                 return;
             }
 
@@ -426,17 +426,18 @@ namespace Event_File_Reader_8_8
         /// <summary>
         /// True when the gap is within the window, so a gap exactly equal to it still counts as
         /// close. When the later time is smaller, the records are taken to span midnight and a day
-        /// is added to the later record's stored TimeMsFromMidnight. For example, 100 against
-        /// 86,399,950 gives a gap of 150.
+        /// is added to the later time for the comparison; the records keep their times. For
+        /// example, 100 against 86,399,950 gives a gap of 150.
         /// </summary>
         private bool CompareWarningTimestamps(EventRecord laterEventRecord, EventRecord earlierEventRecord)
         {
             double millisecondsInDay = 24 * 60 * 60 * 1000;
-            if (laterEventRecord.TimeMsFromMidnight < earlierEventRecord.TimeMsFromMidnight)
+            double laterTimeMs = laterEventRecord.TimeMsFromMidnight;
+            if (laterTimeMs < earlierEventRecord.TimeMsFromMidnight)
             {
-                laterEventRecord.TimeMsFromMidnight += millisecondsInDay;
+                laterTimeMs += millisecondsInDay;
             }
-            double timeDifferenceMs = laterEventRecord.TimeMsFromMidnight - earlierEventRecord.TimeMsFromMidnight;
+            double timeDifferenceMs = laterTimeMs - earlierEventRecord.TimeMsFromMidnight;
             if (timeDifferenceMs > WarningTimeDifferenceMs) { return false; }
             return true;
         }

@@ -151,7 +151,8 @@ namespace Event_File_Reader_8_8
                 int thisRecordingParamIndex = startRecording[i];
 
 
-                int startRecordingRange = fileStart.Find(x => x > thisRecordingParamIndex) - thisRecordingParamIndex;
+                // With no later file start the block runs to the end of the list.
+                int startRecordingRange = fileStart.Where(x => x > thisRecordingParamIndex).DefaultIfEmpty(EventRecords.Count).First() - thisRecordingParamIndex;
                 var tempEventRecords = EventRecords.GetRange(thisRecordingParamIndex, startRecordingRange);
 
                 EventRecords.RemoveRange(thisRecordingParamIndex, startRecordingRange);
@@ -199,7 +200,8 @@ namespace Event_File_Reader_8_8
                 }
             }
 
-
+            // Each duplicate is removed once, from the back, so earlier positions stay valid.
+            duplicateIndexesStart = duplicateIndexesStart.Distinct().OrderBy(x => x).ToList();
             for (int i = duplicateIndexesStart.Count - 1; i >= 0; i--)
             {
                 EventRecords.RemoveAt(startRecordingEvents[duplicateIndexesStart[i]]);
@@ -219,7 +221,7 @@ namespace Event_File_Reader_8_8
                 }
             }
 
-
+            stopRecordingIndices = stopRecordingIndices.Distinct().OrderBy(x => x).ToList();
             for (int i = stopRecordingIndices.Count - 1; i >= 0; i--)
             {
                 EventRecords.RemoveAt(stopRecordingEvents[stopRecordingIndices[i]]);
@@ -308,10 +310,11 @@ namespace Event_File_Reader_8_8
                 tempEventRecords = EventRecords.GetRange(startRecordingRange, length);
                 EventRecords.RemoveRange(startRecordingRange, length);
 
-                int searchIndex = EventRecords.FindIndex(x => x.TimeMsFromMidnight > tempEventRecords[tempEventRecords.Count - 1].TimeMsFromMidnight) + 1;
+                // The block goes in before the first later record.
+                int searchIndex = EventRecords.FindIndex(x => x.TimeMsFromMidnight > tempEventRecords[tempEventRecords.Count - 1].TimeMsFromMidnight);
 
 
-                if (searchIndex == 0)
+                if (searchIndex < 0)
                 {
                     EventRecords.AddRange(tempEventRecords);
                     continue;
@@ -394,7 +397,9 @@ namespace Event_File_Reader_8_8
                                 {
                                     j--;
                                 }
-                            } while (!b && j >= 0);
+                            } while (!b && j > 0); // Element 0 is the header, which has no type
+                            // With no text record before it, the continuation stands on its own.
+                            if (!b) EventRecords.Add(record);
 
 
                         }
@@ -414,7 +419,7 @@ namespace Event_File_Reader_8_8
 
                             decimal eventNumberSplit = record.EventNumber;
 
-                            while (fromIndex < semicolumn.Count)
+                            while (fromIndex < semicolumn.Count - 1)
                             {
 
                                 eventNumberSplit += 0.1m;
@@ -518,6 +523,8 @@ namespace Event_File_Reader_8_8
             for (int i = 0; i < fileList.Count; i++)
             {
                 string file = fileList[i];
+                // A file that cannot be read adds no events, rather than the previous file's again.
+                ((NewFileParser)FileParser).SetEventData(new byte[0]);
 
                 try
                 {
@@ -634,8 +641,9 @@ namespace Event_File_Reader_8_8
                         if (eventRecordsTemp[j2].Details.Length > 100)
                         {
                             var temp = eventRecordsTemp[j2];
-                            eventRecordsTemp.RemoveAt(eventRecordsTemp.Count - 1);
-                            eventRecordsTemp = SplitEventRecord(temp, eventNumber, 100, eventRecordsTemp);
+                            // The joined record is replaced in place by its pieces.
+                            eventRecordsTemp.RemoveAt(j2);
+                            eventRecordsTemp.InsertRange(j2, SplitEventRecord(temp, eventNumber, 100, new List<EventRecord>()));
                         }
 
                     }
@@ -673,7 +681,7 @@ namespace Event_File_Reader_8_8
                 if (eventRecord.EventTypeLogRecord == LogRecordFormats.RecordingParamsRecord) {
                     var temp = eventRecord;
                     int j = i;
-                    for (; temp.EventTypeLogRecord != LogRecordFormats.NewFileRecord && j < eventRecordsTemp.Count; j++, temp = eventRecordsTemp[j])
+                    for (; j < eventRecordsTemp.Count && (temp = eventRecordsTemp[j]).EventTypeLogRecord != LogRecordFormats.NewFileRecord; j++)
                     {
                                 tempEventRecords.Add(temp);
                     }

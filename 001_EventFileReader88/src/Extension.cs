@@ -20,16 +20,17 @@ namespace Event_File_Reader_8_8
 
             List<int> indices = new List<int>(x_len);
 
-            // The loop stops at x_len - y_len, so a match ending on the last byte of x is never
-            // checked.
-            for (int i = 0; i < x_len - y_len; i++)
+            // The loop runs to x_len - y_len, so a match ending on the last byte of x is found.
+            for (int i = 0; i <= x_len - y_len; i++)
             {
                 int j = 0;
                 while (j < y_len)
                 {
-                    if (x[i] != y[j]) { break; }
-                    // i moves forward together with j while bytes match, so the scan continues
-                    // after the compared bytes, and a mismatch at j > 0 leaves i moved on.
+                    // After a partial match, i goes back to where it started, so a match that
+                    // overlaps the partial one is still found.
+                    if (x[i] != y[j]) { i -= j; break; }
+                    // i moves forward together with j while bytes match, so after a full match the
+                    // scan continues after the compared bytes.
                     j++; i++;
                 }
                 // On a full match i has moved y_len places, so subtracting y_len gives the start

@@ -95,7 +95,7 @@ namespace Event_File_Reader_8_8
                         // to four digits, e.g. "Out_0000" becomes "Out_0001", "Out_0002", and so
                         // on; names shorter than four characters throw.
                         string fixedFilename = filenameWithoutExtension.Substring(0, filenameWithoutExtension.Length - 4) + counter.ToString().PadLeft(4, '0') + ".DF1";
-                        WriteToFile = Path.GetFullPath(WriteToFile).Substring(0, WriteToFile.Length - filenameWithoutExtension.Length - 4) + fixedFilename;
+                        WriteToFile = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(WriteToFile)), fixedFilename);
 
                         Array.Copy(extractedFile, 0, combinedEventFile, locationInBuffer, lengthOfFile);
                         locationInBuffer += lengthOfFile;

@@ -45,7 +45,8 @@ namespace Event_File_Reader_8_8
                             readableValue = ("");
                             break;
                         case SystemZone.SwVersion:
-                            readableValue = (Convert.ToString((Convert.ToDecimal(value) / (1000))).PadRight(4, '0'));
+                            // Only a version with a fractional part is padded, so 2500 shows as 2.50 and 2000 as 2.
+                            readableValue = (Convert.ToString((Convert.ToDecimal(value) / (1000))).PadRight(value % 1000 == 0 ? 0 : 4, '0'));
                             break;
                         case SystemZone.ModuleId:
                             readableValue = (Convert.ToString(value).PadLeft(2, '0'));
@@ -493,7 +494,7 @@ namespace Event_File_Reader_8_8
                             readableValue = value == 1 ? "Enabled" : "Disabled";
                             break;
                         default:
-                            readableValue = "Index = " + index;
+                            readableValue = "Index = " + (int)index;
                             break;
                     }
                     break;
@@ -506,7 +507,7 @@ namespace Event_File_Reader_8_8
                             readableValue = value == 1 ? "Enabled" : "Disabled";
                             break;
                         default:
-                            readableValue = "Index = " + index;
+                            readableValue = "Index = " + (int)index;
                             break;
                     }
                     break;
@@ -1171,7 +1172,7 @@ namespace Event_File_Reader_8_8
                     else
                     {
                         // The char index is printed as a number, so index 3 gives "Channel 3".
-                        name = "Channel " + Convert.ToString(index);
+                        name = "Channel " + Convert.ToString((int)index);
                     }
                     break;
                 case ParamZones.Altimeter:
@@ -1247,6 +1248,8 @@ namespace Event_File_Reader_8_8
                     switch (indexStim)
                     {
                         case StimZone.ClockPeriod:
+                            unit = "us";
+                            break;
                         case StimZone.DacResolution:
                             unit = "uV";
                             break;

@@ -56,9 +56,9 @@ namespace Event_File_Reader_8_8
                 }
                 else
                 {
+                    programError = ErrorStatus.InvalidFileCollection;
                     Task.Factory.StartNew(() =>
                             MessageBox.Show(String.Format("Error status: {0} not new file format", programError)));
-                    // programError is still Ok here, so this failure returns the success code.
                     return (int)programError;
                 }
 
@@ -136,9 +136,10 @@ namespace Event_File_Reader_8_8
                 FilesToRead.RemoveAt(FilesToRead.FindIndex(x => x.Equals(EventLogFiles[eventLogIdx], StringComparison.InvariantCultureIgnoreCase)));
             }
 
-            programError = CheckFilesPrefix();
+            // Event logs alone leave no data files to check.
+            if (FilesToRead.Count > 0) programError = CheckFilesPrefix();
             // The numbering is checked only when the prefixes match, so the first failure is kept.
-            if (programError == ErrorStatus.Ok) programError = CheckFileNumbering();
+            if (programError == ErrorStatus.Ok && FilesToRead.Count > 0) programError = CheckFileNumbering();
 
             FilesToRead.Sort();
             // After sorting, the event logs are put back at the front, so the reading order is

@@ -352,7 +352,7 @@ namespace Event_File_Reader_8_8
                             // check if recording status also changed
                             if (recordingState != prevRecordingState)
                             {
-                                newDetails += " and ";
+                                newDetails += " and " + ((recordingState & 0x02) >> 1 != 0 ? "started recording" : "stopped recording");
                             }
 
                             return newDetails;

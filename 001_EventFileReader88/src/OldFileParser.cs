@@ -19,8 +19,8 @@ namespace Event_File_Reader_8_8
 
         /// <summary>
         /// Reads 6-byte header entries: a type byte, a sub-type byte and a 32-bit little-endian
-        /// value. It stops at the 0xF5FFFFFF terminator value, or after 500 entries, in which case
-        /// the whole text is replaced by an error message.
+        /// value. It stops at the 0xF5FFFFFF terminator value, or after 500 entries; if no
+        /// terminator was read by then, the whole text is replaced by an error message.
         /// </summary>
         internal string ReadHeader(BinaryReader br)
         {
@@ -95,7 +95,7 @@ namespace Event_File_Reader_8_8
                 i++;
 
             } while (CombinedParamValue != 0xF5FFFFFF && i < 500);
-            if (i == 500)
+            if (CombinedParamValue != 0xF5FFFFFF)
             {
                 str = "Error in event file header";
             }
@@ -280,7 +280,7 @@ namespace Event_File_Reader_8_8
                         string modeChangeReturnStr = "Entered " + Mode + " mode";
                         if (PreRecordingState != NewRecordingState)
                         {
-                            modeChangeReturnStr += " and ";
+                            modeChangeReturnStr += " and " + (((NewRecordingState & 0x02) >> 1) != 0 ? "started recording" : "stopped recording");
                         }
 
                         return modeChangeReturnStr;

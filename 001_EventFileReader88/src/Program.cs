@@ -64,6 +64,7 @@ namespace Event_File_Reader_8_8
                 else
                 {
                     MessageBox.Show("Invalid file selection. File extensions must be .DF1 or .XF1", "File selection", MessageBoxButtons.OK);
+                    return;
                 }
 
                 //Check they all have the same extension
@@ -73,6 +74,7 @@ namespace Event_File_Reader_8_8
                     if (FileExtension != ext)
                     {
                         MessageBox.Show("Invalid file selection. File extensions must match", "File selection", MessageBoxButtons.OK);
+                        return;
                     }
                 }
 
@@ -107,7 +109,8 @@ namespace Event_File_Reader_8_8
 
         private async void btn_CombineFiles_Click(object sender, EventArgs e)
         {
-            if (FilesToProcess == null) { return; }
+            // With no files, or no existing folder to save to, there is nothing to combine.
+            if (FilesToProcess == null || !Directory.Exists(txt_SaveToFolder.Text)) { return; }
 
             // The returned success flag is discarded; if all thousand names are taken,
             // fileNameToWrite holds the last name tried.
