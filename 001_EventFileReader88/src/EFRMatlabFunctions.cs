@@ -205,6 +205,8 @@ namespace Event_File_Reader_8_8
                     // Not awaited. A failed extraction clears isTaskRunning and leaves
                     // IsTaskFinished at 0.
                     ExtractEventsAsync(fileCollection, error, progress);
+                    // The background task writes error, so only the start is reported here.
+                    return 0;
                 }
                 else
                 {
